@@ -1,0 +1,5 @@
+public class MyWeaponData
+{
+    public int Level;
+    public WeaponData baseData;
+}

@@ -1,0 +1,4 @@
+public class Weapon
+{
+    public MyWeaponData weaponData;
+}

@@ -1,0 +1,6 @@
+public class WeaponData
+{
+    public EObjectClass weaponClass;
+    public ESkill weaponSkill;
+    public string name;
+}
