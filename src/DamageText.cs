@@ -30,10 +30,11 @@ public class DamageText : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns this for chaining but changes no colour.
+    /// Sets the number's colour; returns this for chaining.
     /// </summary>
     public DamageText SetColor(Color color)
     {
+        myTextPro.color = color;
         return this;
     }
 

@@ -357,7 +357,10 @@ public class UIGameManager : MonoBehaviour
     }
 
     public void KillIconRefresh()
-    {  
+    {
+        // One icon per boss beaten: the boss waves are 10, 20, ...
+        for (int i = 0; i < bossKillIconObj.Length; i++)
+            bossKillIconObj[i].SetActive(i < (BuildingManager.Instance.BUILDINGLEVEL - 1) / 10);
     }
 
     /// <summary> 0.5초 뒤 화면 암전 후 재시작 </summary>

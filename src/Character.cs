@@ -1,0 +1,60 @@
+using System.Collections;
+using UnityEngine;
+
+public class Character : MonoBehaviour
+{
+    public bool isJump;
+    public Rigidbody2D rb2d;
+    public Rigidbody2D rigidbody2D { get { return rb2d; } }
+    public BoxCollider2D collider2D;
+    // Cap on the falling speed.
+    public float limitVelocity = 30f;
+
+    void Awake()
+    {
+        rb2d = GetComponentInParent<Rigidbody2D>();
+        collider2D = GetComponent<BoxCollider2D>();
+    }
+
+    // Caps the fall and, when falling onto the ground, stops there and lands. Positions and
+    // velocities set from outside (game start, stage change) are left alone otherwise.
+    void Update()
+    {
+        Vector2 v = rb2d.velocity;
+        if (v.y < -limitVelocity)
+            rb2d.velocity = v = new Vector2(v.x, -limitVelocity);
+
+        Transform body = rb2d.transform;
+        if (v.y <= 0f && body.position.y <= Building.FLOORHEIGHT)
+        {
+            body.position = new Vector3(body.position.x, Building.FLOORHEIGHT, body.position.z);
+            rb2d.velocity = Vector2.zero;
+            isJump = false;
+        }
+    }
+
+    /// <summary> Marks the character airborne until it lands. </summary>
+    public void InAir()
+    {
+        isJump = true;
+    }
+
+    /// <summary> Game clear: hops on the spot. </summary>
+    public void CharacterDance()
+    {
+        StartCoroutine(Dance());
+    }
+
+    IEnumerator Dance()
+    {
+        while (true)
+        {
+            if (!isJump)
+            {
+                rb2d.velocity = Vector2.up * 5f;
+                InAir();
+            }
+            yield return new WaitForSeconds(0.6f);
+        }
+    }
+}
