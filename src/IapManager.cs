@@ -74,6 +74,8 @@ public class IapManager : MonoBehaviour, IStoreListener
 
     private void Start()
     {
+        loadingBlockOn = FrontUI.Instance.LoadingOn;
+        loadingBlockOff = FrontUI.Instance.LoadingOff;
         /// ###  InitializePurchasing 함수 실행  ###
         if (m_StoreController == null)
         {
@@ -198,6 +200,17 @@ public class IapManager : MonoBehaviour, IStoreListener
     private void BuyProductID(string productId)
     {
         Debug.LogError("BuyProductID：" + productId);
+        Product product = IsInitialized() ? m_StoreController.products.WithID(productId) : null;
+        if (product != null && product.availableToPurchase)
+        {
+            if (loadingBlockOn != null)
+                loadingBlockOn();
+            m_StoreController.InitiatePurchase(product);
+        }
+        else
+        {
+            Debug.Log("BuyProductID FAIL. Not purchasing product, either is not found or is not available for purchase");
+        }
     }
 
 
@@ -454,5 +467,32 @@ public class IapManager : MonoBehaviour, IStoreListener
 
     private void handlePurchaseSuccess(PurchaseEventArgs args)
     {
+        string id = args.purchasedProduct.definition.id;
+        UI_Store store = UIMainManager.Instance.ui_store;
+        if (id == inapp_no_ads)
+        {
+            PlayerInfo.Instance.myData.isRemoveADS = true;
+            PlayerInfo.Instance.SaveData();
+            store.NoAdsCheck();
+        }
+        else if (id == inapp_coin_double)
+        {
+            PlayerInfo.Instance.myData.isDoubleCoin = true;
+            PlayerInfo.Instance.SaveData();
+            store.DoubleCoinCheck();
+        }
+        else if (id == inapp_diamond_small) store.BuyDiamondSmallSuccess();
+        else if (id == inapp_diamond_middle) store.BuyDiamondMiddleSuccess();
+        else if (id == inapp_diamond_large) store.BuyDiamondLargeSuccess();
+        else if (id == inapp_diamond_large2) store.BuyDiamondLargeSuccess2();
+        else if (id == inapp_diamond_large3) store.BuyDiamondLargeSuccess3();
+        else if (id == inapp_pack_starter) store.BuyStarterPackSuccess();
+        else if (id == inapp_pack_knight) store.BuyKnightPackSuccess();
+        else if (id == inapp_pack_royal) store.BuyRoyalPackSuccess();
+        else if (id == inapp_pack_superroyal) store.BuySuperRoyalPackSuccess();
+        store.PackCheck();
+
+        if (loadingBlockOff != null)
+            loadingBlockOff();
     }
 }

@@ -355,7 +355,7 @@ public class UIMainManager : MonoBehaviour
         {
             PlayerInfo.Instance.myData.watchedRateUs = true;
             PlayerInfo.Instance.SaveData();
-            rateUsPopup.SetActive(false);
+            rateUsPopup.SetActive(true);
         }
     }
 
@@ -378,6 +378,9 @@ public class UIMainManager : MonoBehaviour
 
     void LateUpdate()
     {
+        TouchDown();
+        TouchDrag();
+        TouchUp();
     }
 
     public void AddWeapon()

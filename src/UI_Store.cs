@@ -102,12 +102,23 @@ public class UI_Store : MonoBehaviour
     }
     public void NoAdsCheck()
     {
+        SoldOut(noAdsBtn, noAdsSoldout, PlayerInfo.Instance.myData.isRemoveADS);
     }
     public void DoubleCoinCheck()
     {
+        SoldOut(coinDoubleBtn, coinDoubleSoldout, PlayerInfo.Instance.myData.isDoubleCoin);
     }
     public void PackCheck()
     {
+        SoldOut(packStarterBtn, packStarterSoldout, PlayerInfo.Instance.IsBuyPackge(EStorePack.STARTER));
+        SoldOut(packKnightBtn, packKnightSoldout, PlayerInfo.Instance.IsBuyPackge(EStorePack.KNIGHT));
+        SoldOut(packRoyalBtn, packRoyalSoldout, PlayerInfo.Instance.IsBuyPackge(EStorePack.ROYAL));
+        SoldOut(packSuperRoyalBtn, packSuperRoyalSoldout, PlayerInfo.Instance.IsBuyPackge(EStorePack.SUPERROYAL));
+    }
+    void SoldOut(GameObject button, GameObject soldout, bool sold)
+    {
+        button.SetActive(!sold);
+        soldout.SetActive(sold);
     }
 
     public void Restore()
@@ -826,7 +837,7 @@ public class UI_Store : MonoBehaviour
 
     public void BuySuperRoyalPack()
     {
-        storePopup.gameObject.SetActive(false);
+        storePopup.gameObject.SetActive(true);
         Debug.LogError("--BuySuperRoyalPack--");
         storePopup.SetPopup(package_superroyal, CallPackSuperRoyal);
         storePopup.ParticleStarOn();

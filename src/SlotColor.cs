@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SlotColor
+{
+    public Color outlineColor;
+    public Color insideHaveColor;
+}
