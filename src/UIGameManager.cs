@@ -442,6 +442,7 @@ public class UIGameManager : MonoBehaviour
     public void StageMessage()
     {
         stageNameTrans.gameObject.SetActive(true);
+        stageNameCanvasGroup.alpha = 1f;
 
         // The banner shows the first wave of the current block of ten; e.g. BUILDINGLEVEL 23 gives
         // 23/10*10+1 = 21.

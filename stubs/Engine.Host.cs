@@ -33,6 +33,8 @@ namespace UnityEngine
 
         public static void Reset()
         {
+            // The old run quits first, as the engine does on exit.
+            foreach (var m in Engine.all.ToList().SelectMany(g => g.GetComponents<MonoBehaviour>())) Engine.Call(m, "OnApplicationQuit");
             foreach (var g in Engine.all.ToList()) Engine.DestroyNow(g, false);
             Engine.all.Clear();
             Engine.routines.Clear();
