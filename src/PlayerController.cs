@@ -7,7 +7,7 @@ public class PlayerController : MonoBehaviour
     // The player's height: buildings rest on its top.
     public const float HEIGHT = 1f;
     // An attack reaches a floor whose bottom is at most this far above the player's top.
-    const float REACH = 2.5f;
+    const float REACH = 5f;
     const float JUMPSPEED = 8f;
     const float SIDESTEP = 1.5f;
     // The shield guards while held, at most SHIELDTIME seconds, then cools down.
