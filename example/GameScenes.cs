@@ -99,7 +99,7 @@ public static class GameScenes
         foreach (var f in typeof(IapManager).GetFields().Where(f => f.Name.StartsWith("inapp_")))
             f.SetValue(iap, f.Name.Substring(6));
         C<SocialPlatformManager>("SocialPlatformManager");
-        C<Startup>("Startup");
+        iap.gameObject.AddComponent<Startup>(); // kept for the whole run, with the billing
         C<GoogleAnalyticsV3>("GoogleAnalyticsV3");
         C<ADManager>("ADManager");
         C<Percent.CrossPromotion>("CrossPromotion");
