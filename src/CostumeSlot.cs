@@ -27,7 +27,7 @@ public class CostumeSlot : MonoBehaviour
 
     public void OnClick()
     {
-        if (Data().price == 0 || PlayerInfo.Instance.IsHaveCostume(Data().key))
+        if (PlayerInfo.Instance.IsHaveCostume(Data().key))
         {
             SelectThis();
         }
