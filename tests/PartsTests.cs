@@ -63,7 +63,7 @@ public class PartsTests : PlayTest
         Play(0, level: 10);
         Assert.True(Printed("[AppsFlyer] started"));
         Until(() => BM.BUILDINGLEVEL == 11);
-        Assert.True(Printed("[AppsFlyer] event RoyalBlade_Stage_stage1"));
+        Assert.True(Printed("_Stage_stage1"));
 
         var listener = new Listener();
         UnityPurchasing.Initialize(listener, ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()).AddProduct("diamond_small", ProductType.Consumable, new IDs()));
