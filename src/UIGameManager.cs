@@ -1057,11 +1057,13 @@ public class UIGameManager : MonoBehaviour
 
     void CanMoveMessage()
     {
+        StartCoroutine(CanMoveMessageCorutine());
     }
 
     IEnumerator CanMoveMessageCorutine()
     {
         yield return new WaitForSecondsRealtime(0.8f);
+        Time.timeScale = 1f;
     }
 
     public void SetCombo(int combo)

@@ -159,6 +159,8 @@ public class GameRuleTests : PlayTest
         Assert.Equal(-1.5f, PlayerController.Instance.transform.position.x);
         Run("call UIGameManager.SideMoveOn", "call UIGameManager.SideMoveOff");
         Assert.Equal(0f, PlayerController.Instance.transform.position.x);
+        Run("wait 1");
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
