@@ -86,11 +86,13 @@ public class StoreTests : GameTest
         Open(0, 0);
         Paid("call UI_Store.BuyDiamondSmall", "call UI_Store.BuyNoADS", "call UI_Store.BuyStarterPack", "call StorePopup.Buy",
             "wait 3", "call UI_Store.ShowNext", "call UI_Store.ShowNext", "call UI_Store.ShowNext", "call UI_Store.ShowNext",
-            "call UI_Store.BuySuperRoyalPack", "call StorePopup.Buy", "wait 3");
-        Assert.Equal((300000, 250 + 50 + 750), (D.coin, D.crystal));
-        Assert.Equal(3 + 20, Weapons()); // each pack gives only its own S weapons
+            "call UI_Store.BuyRoyalPack", "call StorePopup.Buy", "wait 3");
+        Assert.True(Active("GachaSystem")); // the royal pack's reveal shows after an earlier reveal closed
+        Paid(Enumerable.Repeat("call UI_Store.ShowNext", 9).Concat(["call UI_Store.BuySuperRoyalPack", "call StorePopup.Buy", "wait 3"]).ToArray());
+        Assert.Equal((400000, 250 + 50 + 250 + 750), (D.coin, D.crystal));
+        Assert.Equal(3 + 8 + 20, Weapons()); // each pack gives only its own S weapons
         Assert.All(Owned(), w => Assert.Equal(EObjectClass.S, Rank(w)));
-        Assert.True(Active("noAdsSoldout") && Active("packStarterSoldout") && Active("packSuperRoyalSoldout"));
+        Assert.True(Active("noAdsSoldout") && Active("packStarterSoldout") && Active("packRoyalSoldout") && Active("packSuperRoyalSoldout"));
         Assert.False(Active("packKnightSoldout") || Active("Loading"));
         Assert.True(Active("PetWindow"));
         Assert.Single(D.pets);
