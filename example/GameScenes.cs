@@ -224,6 +224,7 @@ public static class GameScenes
 
         var hud = N("Main", canvas).transform;
         var banner = N("StageName", hud).transform;
+        var floorHp = N("FloorHpBar", hud).transform;
         var score = N("Score", canvas).transform;
         var combo = N("Combo", hud).transform;
         var clear = Off(N("GameClear", canvas)).transform;
@@ -239,7 +240,8 @@ public static class GameScenes
             "shieldCustomButton", shield, "hearts", Icons(hud, "Heart", "♥", 4), "blanks", Icons(hud, "Blank", "♡", 4), "bossKillIconObj", Icons(hud, "BossKill", "☠", 6),
             "gradientLeftColor", new[] { Color.white, Color.yellow }, "gradientRightColor", new[] { Color.white, Color.red }, "outlineColor", new[] { Color.black, Color.red },
             "mainObj", hud.gameObject, "mainCanvasGroup", hud.gameObject.AddComponent<CanvasGroup>(), "scoreText", T(hud, "ScoreText"), "waveNumText", T(hud, "WaveNum"),
-            "floorHpText", T(hud, "FloorHp"), "stageNameTrans", R(banner), "stageNameCanvasGroup", banner.gameObject.AddComponent<CanvasGroup>(),
+            "floorHpObj", floorHp.gameObject, "floorHpBarTrans", floorHp, "floorHpTopImage", C<Image>("FloorHpTop", floorHp), "floorHpText", T(floorHp, "FloorHp"),
+            "stageNameTrans", R(banner), "stageNameCanvasGroup", banner.gameObject.AddComponent<CanvasGroup>(),
             "waveTextText", T(banner, "WaveText"), "stageNameText", T(banner, "StageNameText"),
             "comboTrans", combo, "comboCanvas", combo.gameObject.AddComponent<CanvasGroup>(), "comboTextPro", C<TMPro.TextMeshProUGUI>("ComboText", combo),
             "bossMessageTrans", R(Off(bossMessage).transform), "bossMessageShadowTrans", R(Off(N("BossMessageShadow", hud)).transform),

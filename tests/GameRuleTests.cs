@@ -72,6 +72,7 @@ public class GameRuleTests : PlayTest
         Assert.Contains("WaveText: 波11", s);
         Assert.Contains("StageNameText: 深蓝海洋", s);
         Assert.Contains("BossKill0: ☠", s);
+        Assert.DoesNotContain("FloorHp", s);
         Assert.True(Obj("backGroundObjs1").activeSelf);
         Assert.False(Obj("backGroundObjs0").activeSelf);
         Assert.False(UIGameManager.Instance.isTouchBlock);
