@@ -200,16 +200,11 @@ public class IapManager : MonoBehaviour, IStoreListener
     private void BuyProductID(string productId)
     {
         Debug.LogError("BuyProductID：" + productId);
-        Product product = IsInitialized() ? m_StoreController.products.WithID(productId) : null;
-        if (product != null && product.availableToPurchase)
+        if (IsInitialized())
         {
             if (loadingBlockOn != null)
                 loadingBlockOn();
-            m_StoreController.InitiatePurchase(product);
-        }
-        else
-        {
-            Debug.Log("BuyProductID FAIL. Not purchasing product, either is not found or is not available for purchase");
+            m_StoreController.InitiatePurchase(productId);
         }
     }
 

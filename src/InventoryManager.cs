@@ -58,12 +58,6 @@ public class InventoryManager : MonoBehaviour
         SaveData();
     }
 
-    public void EquipWeapon(EWeapon weapon)
-    {
-        equipWeapon = weapon;
-        SaveData();
-    }
-
     public void SaveData()
     {
         SaveFormat save = new SaveFormat { levels = new int[weapons.Length], equipWeapon = equipWeapon };

@@ -44,8 +44,6 @@ public class LanguageManager : MonoBehaviour
 
     public Font getLanguageFont()
     {
-        if (font == null)
-            font = Resources.Load<Font>("Font/default");
         return font;
     }
 }

@@ -140,11 +140,6 @@ public class PlayerInfo : MonoBehaviour
         SaveData();
     }
 
-    public string GetSelectCostume(ECostumeType type)
-    {
-        return myData.selectCostumes[(int)type] ?? DataManager.Instance.GetCostumeDatas(type)[0].key;
-    }
-
     public void BuyPackge(EStorePack pack)
     {
         if (!IsBuyPackge(pack))
