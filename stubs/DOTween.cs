@@ -82,10 +82,6 @@ namespace DG.Tweening
         {
             return To(t, duration, () => t.sizeDelta, v => t.sizeDelta = v, Vector2.Lerp, endValue);
         }
-        public static Tweener DOAnchorPos(this RectTransform t, Vector2 endValue, float duration)
-        {
-            return To(t, duration, () => t.anchoredPosition, v => t.anchoredPosition = v, Vector2.Lerp, endValue);
-        }
         public static Tweener DOAnchorPosX(this RectTransform t, float endValue, float duration)
         {
             return To(t, duration, () => t.anchoredPosition.x, x => t.anchoredPosition = new Vector2(x, t.anchoredPosition.y), Mathf.Lerp, endValue);
@@ -103,17 +99,9 @@ namespace DG.Tweening
         {
             return To(t, duration, () => t.position, v => t.position = v, Vector3.Lerp, endValue);
         }
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration)
-        {
-            return To(t, duration, () => t.localPosition, v => t.localPosition = v, Vector3.Lerp, endValue);
-        }
         public static Tweener DOColor(this Graphic g, Color endValue, float duration)
         {
             return To(g, duration, () => g.color, c => g.color = c, Color.Lerp, endValue);
-        }
-        public static Tweener DOFade(this Graphic g, float endValue, float duration)
-        {
-            return To(g, duration, () => g.color.a, a => { var c = g.color; c.a = a; g.color = c; }, Mathf.Lerp, endValue);
         }
         public static Tweener DOFade(this CanvasGroup g, float endValue, float duration)
         {

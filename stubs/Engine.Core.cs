@@ -15,7 +15,6 @@ namespace UnityEngine
         [NonSerialized] int id = ++ids;
         string objName = "";
         public virtual string name { get { return objName; } set { objName = value; } }
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => id;
@@ -29,9 +28,7 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, false, (position, rotation));
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, false, (position, rotation));
 
         public static void Destroy(Object obj, float t = 0)
         {
@@ -39,15 +36,10 @@ namespace UnityEngine
             if (t > 0) Engine.timedDestroys.Add((obj, Time.time + t));
             else if (!Engine.pendingDestroys.Contains(obj)) Engine.pendingDestroys.Add(obj);
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj, true);
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keep = true;
-        }
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return Engine.Live().Where(g => g.activeInHierarchy).SelectMany(g => g.comps).OfType<T>().FirstOrDefault();
         }
 
         // Deep-clones the GameObject tree; fields pointing inside the tree are re-pointed to the clones.
@@ -254,12 +246,6 @@ namespace UnityEngine
         Func<bool> p;
         public WaitUntil(Func<bool> predicate) => p = predicate;
         public override bool keepWaiting => !p();
-    }
-    public class WaitWhile : CustomYieldInstruction
-    {
-        Func<bool> p;
-        public WaitWhile(Func<bool> predicate) => p = predicate;
-        public override bool keepWaiting => p();
     }
 
     public sealed class Coroutine : YieldInstruction

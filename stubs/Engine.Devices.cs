@@ -11,15 +11,14 @@ namespace UnityEngine
         bool paused;
         public AudioClip clip;
         public float volume = 1;
-        public bool loop, mute;
+        public bool loop;
         public bool isPlaying { get; private set; }
 
         void Say(string what, AudioClip c)
         {
-            if (!mute) EngineHost.Print("[Sound] " + what + " " + (c != null ? c.name : "(no clip)"));
+            EngineHost.Print("[Sound] " + what + " " + (c != null ? c.name : "(no clip)"));
         }
         public void Play() { isPlaying = clip != null; paused = false; Say("play", clip); }
-        public void Stop() { if (isPlaying || paused) Say("stop", clip); isPlaying = paused = false; }
         public void Pause() { if (isPlaying) { isPlaying = false; paused = true; Say("pause", clip); } }
         public void UnPause() { if (paused) { isPlaying = true; paused = false; Say("unpause", clip); } }
         public void PlayOneShot(AudioClip c) => Say("play", c);
@@ -32,7 +31,6 @@ namespace UnityEngine
     {
         protected string cls;
         string toast;
-        public AndroidJavaObject(string className, params object[] args) { cls = className; Log("new", args); }
         internal AndroidJavaObject(string className, bool quiet) => cls = className;
 
         void Log(string member, object[] args)
@@ -60,7 +58,6 @@ namespace UnityEngine
             if (methodName == "makeText" && r is AndroidJavaObject t && args.Length > 1) t.toast = args[1]?.ToString();
             return r;
         }
-        public T Get<T>(string fieldName) => Make<T>(cls + "." + fieldName);
         public T GetStatic<T>(string fieldName) => Make<T>(cls + "." + fieldName);
         public void Dispose() { }
     }
@@ -92,8 +89,6 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
+        public void Play() { }
     }
 }

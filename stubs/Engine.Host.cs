@@ -79,18 +79,14 @@ namespace UnityEngine
             else pendingScene = hit;
         }
 
-        // One frame of 1/60 s: input, Start, FixedUpdate, Update, coroutines and invokes, rigidbodies, tweens, LateUpdate, end-of-frame coroutines, destroys, scene load.
+        // One frame of 1/60 s: input, Start, fixed-step coroutines, Update, coroutines and invokes, rigidbodies, tweens, LateUpdate, end-of-frame coroutines, destroys, scene load.
         public static void Step()
         {
             Input.BeginFrame();
             Time.Advance();
             var list = Engine.Running();
             foreach (var m in list) if (!m.started && m.live) { m.started = true; Engine.Call(m, "Start"); }
-            if (Time.timeScale > 0)
-            {
-                foreach (var m in list) if (m.live) Engine.Call(m, "FixedUpdate");
-                Engine.RunRoutines(0);
-            }
+            if (Time.timeScale > 0) Engine.RunRoutines(0);
             foreach (var m in list) if (m.live) Engine.Call(m, "Update");
             Engine.RunRoutines(1);
             Engine.RunInvokes();
@@ -113,9 +109,9 @@ namespace UnityEngine
             for (int n = (int)Math.Ceiling(seconds * 60 - 1e-3); n > 0; n--) Step();
         }
 
-        public static void Touch(Vector2 screenPos, TouchPhase phase, int fingerId = 0)
+        public static void Touch(Vector2 screenPos, TouchPhase phase)
         {
-            Input.queued.Add(new Touch { position = screenPos, phase = phase, fingerId = fingerId });
+            Input.queued.Add(new Touch { position = screenPos, phase = phase });
         }
 
         public static void KeyDown(KeyCode key) => Input.keysQueued.Add(key);
@@ -129,7 +125,6 @@ namespace UnityEngine
         public static float time => (float)t;
         public static float unscaledTime => (float)ut;
         public static float timeScale { get; set; } = 1;
-        public static float fixedDeltaTime => 1 / 60f;
         public static int frameCount { get; private set; }
 
         internal static void Advance()
@@ -151,7 +146,6 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
-        public int fingerId { get; set; }
     }
 
     // Touches and keys fed by EngineHost.Touch/KeyDown; each is seen during exactly one frame.
@@ -160,10 +154,8 @@ namespace UnityEngine
         internal static List<Touch> queued = new List<Touch>(), current = new List<Touch>();
         internal static List<KeyCode> keysQueued = new List<KeyCode>(), keys = new List<KeyCode>();
         public static int touchCount => current.Count;
-        public static Touch[] touches => current.ToArray();
         public static Touch GetTouch(int index) => current[index];
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
 
         internal static void BeginFrame()
         {
@@ -202,7 +194,6 @@ namespace UnityEngine
     {
         public static bool isDebugBuild => false;
         public static void Log(object message) => EngineHost.Print(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => EngineHost.Print("[Warning] " + message);
         public static void LogError(object message) => EngineHost.Print("[Error] " + message);
     }
 
@@ -224,12 +215,7 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type type) { } }
 }
 
 namespace UnityEngine.SceneManagement

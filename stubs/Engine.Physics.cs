@@ -1,13 +1,12 @@
 // Stand-in for the Unity engine's scene space: Transform/RectTransform, an orthographic Camera, Rigidbody2D, BoxCollider2D and Physics2D raycasts.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
     // A child's world position is its parent's position plus its local position; parent rotation and scale are ignored.
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         [NonSerialized] internal Transform up_;
         [NonSerialized] internal List<Transform> kids = new List<Transform>();
@@ -17,9 +16,6 @@ namespace UnityEngine
 
         public Transform parent { get { return up_; } set { SetParent(value, true); } }
         public Transform root => up_ == null ? this : up_.root;
-        public int childCount => kids.Count;
-        public Transform GetChild(int index) => kids[index];
-        public IEnumerator GetEnumerator() => kids.ToList().GetEnumerator();
         public Vector3 position
         {
             get { return up_ == null ? localPosition : up_.position + localPosition; }
@@ -30,8 +26,6 @@ namespace UnityEngine
             get { return up_ == null ? localRotation : up_.rotation * localRotation; }
             set { localRotation = up_ == null ? value : Quaternion.Euler(value.eulerAngles - up_.rotation.eulerAngles); }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 up => rotation * Vector3.up;
 
         public void SetParent(Transform p, bool worldPositionStays = true)
         {
@@ -54,13 +48,11 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
         public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
     }
 
     // Orthographic camera centred on its transform; the view is 2 * orthographicSize high and aspect times that wide.
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 10;
         public float aspect => (float)Screen.width / Screen.height;
         public static Camera main

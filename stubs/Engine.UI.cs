@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
         public void SetColor(string name, Color value) => colors[name] = value;
-        public Color GetColor(string name) => colors.TryGetValue(name, out var c) ? c : Color.clear;
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
@@ -27,7 +26,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     public static class RectTransformUtility
@@ -55,10 +53,8 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         public Sprite sprite { get; set; }
         public float fillAmount { get; set; } = 1;
-        public Type type { get; set; }
         public void SetNativeSize() { }
     }
 
@@ -66,7 +62,6 @@ namespace UnityEngine.UI
     {
         public string text { get; set; } = "";
         public Font font { get; set; }
-        public int fontSize { get; set; } = 14;
     }
 
     public class Selectable : UIBehaviour
@@ -74,11 +69,7 @@ namespace UnityEngine.UI
         public bool interactable { get; set; } = true;
     }
 
-    public class Button : Selectable
-    {
-        public class ButtonClickedEvent : Events.UnityEvent { }
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-    }
+    public class Button : Selectable { }
 }
 
 namespace UnityEngine.EventSystems
@@ -107,17 +98,12 @@ namespace UnityEngine.EventSystems
     public interface IEventSystemHandler { }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
-    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
-    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 }
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    // Persistent listeners (target, public method, optional argument) are what Instantiate copies and re-targets; runtime listeners are not copied.
+    // Persistent listeners (target, public method, optional argument) are what Instantiate copies and re-targets.
     public abstract class UnityEventBase
     {
         List<(Object target, string method, object arg)> persistent = new List<(Object, string, object)>();
@@ -146,14 +132,6 @@ namespace UnityEngine.Events
 
     public class UnityEvent : UnityEventBase
     {
-        readonly List<UnityAction> calls = new List<UnityAction>();
-        public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
-        public void Invoke()
-        {
-            InvokePersistent();
-            foreach (var c in calls.ToList()) c();
-        }
+        public void Invoke() => InvokePersistent();
     }
 }

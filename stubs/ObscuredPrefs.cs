@@ -34,8 +34,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out string v) ? v : defaultValue;
 
-        public static bool HasKey(string key) => Prefs.ContainsKey(key);
-
         public static void DeleteAll()
         {
             Prefs.Clear();

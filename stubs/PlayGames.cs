@@ -15,8 +15,6 @@ namespace UnityEngine.SocialPlatforms
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
-        void ReportScore(long score, string board, Action<bool> callback);
-        void ReportProgress(string achievementID, double progress, Action<bool> callback);
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
     }

@@ -13,16 +13,14 @@ namespace UnityEngine.Purchasing
     public class ProductDefinition
     {
         public string id { get; }
-        public ProductType type { get; }
-        internal ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        internal ProductDefinition(string id) { this.id = id; }
     }
 
     public class Product
     {
         public ProductDefinition definition { get; }
-        public bool availableToPurchase => true;
         public string receipt { get; internal set; }
-        internal Product(string id, ProductType type) { definition = new ProductDefinition(id, type); }
+        internal Product(string id) { definition = new ProductDefinition(id); }
     }
 
     public class ProductCollection
@@ -61,7 +59,7 @@ namespace UnityEngine.Purchasing
         public static ConfigurationBuilder Instance(IPurchasingModule module) => new ConfigurationBuilder();
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            products.all.Add(new Product(id, type));
+            products.all.Add(new Product(id));
             return this;
         }
         public T Configure<T>() => (T)(object)new GooglePlayConfiguration();

@@ -6,7 +6,7 @@ namespace TMPro
 {
     public class TMP_ColorGradient : Object
     {
-        public Color topLeft = Color.white, topRight = Color.white, bottomLeft = Color.white, bottomRight = Color.white;
+        public Color bottomLeft = Color.white, bottomRight = Color.white;
     }
 
     public class TMP_Text : MaskableGraphic
