@@ -268,10 +268,9 @@ public static class GameScenes
         player.transform.position = new Vector3(0, Building.FLOORHEIGHT, 0);
         var body = player.AddComponent<Rigidbody2D>();
         body.isKinematic = true;
-        var character = player.AddComponent<Character>();
-        character.rb2d = body;
-        character.collider2D = player.AddComponent<BoxCollider2D>();
-        player.AddComponent<PlayerController>().character = character;
+        player.AddComponent<Character>();
+        player.AddComponent<BoxCollider2D>();
+        player.AddComponent<PlayerController>();
         C<GameManager>("GameManager");
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
@@ -32,7 +33,7 @@ public static class Placeholders
 
     static bool Null(object v) => v == null || v is UnityEngine.Object u && !u;
 
-    // A child object named after the field (with the component asked for), a blank asset, or an empty value.
+    // The owner's own component, a child object named after the field (with the component asked for), a blank asset, or an empty value.
     static object Make(Type t, string name, GameObject owner, int depth)
     {
         if (t == typeof(string)) return "";
@@ -43,6 +44,9 @@ public static class Placeholders
         if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
         {
             if (t.IsAbstract || depth > 2) return null;
+            // A component field of a kind that its own object already has (not a Transform) takes that component.
+            var own = typeof(Transform).IsAssignableFrom(t) ? null : owner.GetComponents<Component>().FirstOrDefault(t.IsInstanceOfType);
+            if (own != null) return own;
             var g = owner.transform is RectTransform || t == typeof(RectTransform) ? new GameObject(name, typeof(RectTransform)) : new GameObject(name);
             g.transform.SetParent(owner.transform, false);
             if (t == typeof(GameObject)) return g;
