@@ -31,7 +31,7 @@ namespace UnityEngine
     {
         protected string cls;
         string toast;
-        internal AndroidJavaObject(string className, bool quiet) => cls = className;
+        internal AndroidJavaObject(string className) => cls = className;
 
         void Log(string member, object[] args)
         {
@@ -39,7 +39,7 @@ namespace UnityEngine
         }
         static T Make<T>(string name)
         {
-            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name, true);
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(name);
             return typeof(T) == typeof(string) ? (T)(object)"" : default(T);
         }
 
@@ -64,7 +64,7 @@ namespace UnityEngine
 
     public class AndroidJavaClass : AndroidJavaObject
     {
-        public AndroidJavaClass(string className) : base(className, true) { }
+        public AndroidJavaClass(string className) : base(className) { }
     }
 
     public class WWWForm

@@ -11,8 +11,7 @@ namespace UnityEngine
     public class Font : Object { }
     public class Material : Object
     {
-        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public void SetColor(string name, Color value) => colors[name] = value;
+        public void SetColor(string name, Color value) { }
     }
 
     public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
