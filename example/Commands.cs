@@ -9,7 +9,7 @@ using UnityEngine.UI;
 // The player's side: one command a line, each tap followed by one frame.
 public static class Commands
 {
-    const string Usage = "usage: wait SECONDS | call Type.Method [args] | pointer OBJECT down|up|drag X Y | touch X Y began|moved|ended | key escape | screen | quit";
+    const string Usage = "usage: wait SECONDS | call Type.Method [args] | pointer OBJECT down|up|drag X Y | touch X Y began|moved|ended [FINGER] | key escape | screen | quit";
 
     // Runs one command line; false on quit.
     public static bool Execute(string line)
@@ -25,7 +25,7 @@ public static class Commands
                 case "screen": Screen(); return true;
                 case "call": Call(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null); break;
                 case "pointer": Pointer(w[1], w[2], new Vector2(F(w[3]), F(w[4]))); break;
-                case "touch": EngineHost.Touch(new Vector2(F(w[1]), F(w[2])), Enum.Parse<TouchPhase>(w[3], true)); break;
+                case "touch": EngineHost.Touch(new Vector2(F(w[1]), F(w[2])), Enum.Parse<TouchPhase>(w[3], true), w.Length > 4 ? int.Parse(w[4]) : 0); break;
                 case "key": EngineHost.KeyDown(Enum.Parse<KeyCode>(w[1], true)); break;
                 default: throw new FormatException();
             }

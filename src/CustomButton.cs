@@ -164,8 +164,8 @@ public class CustomButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     public void OnDrag(PointerEventData eventData)
 
     {
-        // Only the owning pointer may drag unless multi-touch is on.
-        if (!isMultiTouchActive && pointerId != eventData.pointerId)
+        // Only the owning pointer may drag unless multi-touch is on and the button is not blocked.
+        if ((!isMultiTouchActive || isButtonBlock) && pointerId != eventData.pointerId)
             return;
 
         if (isSlideSkill == false)
@@ -186,7 +186,8 @@ public class CustomButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     public void OnPointerUp(PointerEventData eventData)
 
     {
-        if (!isMultiTouchActive && pointerId != eventData.pointerId)
+        // A blocked button rejected the press, so only the owning pointer's release counts then.
+        if ((!isMultiTouchActive || isButtonBlock) && pointerId != eventData.pointerId)
             return;
 
         if (isSlideSkill)

@@ -58,12 +58,13 @@ public class CustomButtonCollider2d : MonoBehaviour
     }
 
     /// <summary>
-    /// Declared but never read or written in the code shown.
+    /// -99 marks "no touch held"; any other value is the fingerId of the touch that pressed the
+    /// button.
     /// </summary>
     private int pointerId = -99;
 
     /// <summary>
-    /// Restores only the released look; no event is fired on release.
+    /// Restores the released look.
     /// </summary>
     void Reset()
 
@@ -104,8 +105,9 @@ public class CustomButtonCollider2d : MonoBehaviour
 
                 if (hit2D.collider != null)
                 {
-                    if (hit2D.collider == collider2D)
+                    if (hit2D.collider == collider2D && !isButtonBlock)
                     {
+                        pointerId = touch.fingerId;
                         onDownEvent.Invoke();
 
                         switch (type)
@@ -125,10 +127,11 @@ public class CustomButtonCollider2d : MonoBehaviour
                 }
 
             }
-            else if (Input.GetTouch(i).phase == TouchPhase.Ended)
+            else if (Input.GetTouch(i).phase == TouchPhase.Ended && touch.fingerId == pointerId)
             {
-                // Any touch ending anywhere restores the look, even one that never pressed this
-                // button.
+                // Only the touch that pressed this button releases it.
+                pointerId = -99;
+                onUpEvent.Invoke();
                 Reset();
             }
         }

@@ -109,9 +109,9 @@ namespace UnityEngine
             for (int n = (int)Math.Ceiling(seconds * 60 - 1e-3); n > 0; n--) Step();
         }
 
-        public static void Touch(Vector2 screenPos, TouchPhase phase)
+        public static void Touch(Vector2 screenPos, TouchPhase phase, int fingerId = 0)
         {
-            Input.queued.Add(new Touch { position = screenPos, phase = phase });
+            Input.queued.Add(new Touch { position = screenPos, phase = phase, fingerId = fingerId });
         }
 
         public static void KeyDown(KeyCode key) => Input.keysQueued.Add(key);
@@ -146,6 +146,7 @@ namespace UnityEngine
     {
         public Vector2 position { get; set; }
         public TouchPhase phase { get; set; }
+        public int fingerId { get; set; }
     }
 
     // Touches and keys fed by EngineHost.Touch/KeyDown; each is seen during exactly one frame.

@@ -133,8 +133,14 @@ public class GameRuleTests : PlayTest
     {
         Play(0);
         var shield = Obj("ShieldButton").GetComponent<CustomButton>();
+        shield.isMultiTouchActive = true;
         Until(() => BM.spawnBuildingList[0].Bottom < -1.5f);
-        Run("pointer ShieldButton down 540 200", "wait 0.3", "pointer ShieldButton up 540 200");
+        Run("pointer ShieldButton down 540 200", "wait 0.1");
+        // A second finger's tap on the blocked button is rejected, release included.
+        var tap = new UnityEngine.EventSystems.PointerEventData(null) { pointerId = 1 };
+        shield.OnPointerDown(tap);
+        shield.OnPointerUp(tap);
+        Run("wait 0.2", "pointer ShieldButton up 540 200");
         Assert.True(Obj("Heart2").activeSelf);
         Assert.True(BM.spawnBuildingList[0].Bottom > 0);
         Assert.True(Obj("shieldCooltimeImage").activeSelf);

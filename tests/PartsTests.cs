@@ -35,6 +35,19 @@ public class PartsTests : PlayTest
         Assert.DoesNotContain("FloorHp", Screen());
         Run("call UIGameManager.TouchBlockOff", "touch 540 300 began");
         Assert.Equal("3/4", FloorHp);
+        var area = Obj("AttackArea").GetComponent<CustomButtonCollider2d>();
+        area.isButtonBlock = true;
+        Run("touch 540 300 began 1", "touch 540 300 ended 1");
+        Assert.Equal("3/4", FloorHp);
+        area.isButtonBlock = false;
+        // Release fires the up event, and only for the finger that pressed.
+        var up = (UnityEngine.Events.UnityEvent)typeof(CustomButtonCollider2d)
+            .GetField("onUpEvent", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(area);
+        up.AddPersistentListener(UIGameManager.Instance, "Attack");
+        Run("touch 540 300 began 2", "touch 540 1800 ended 3");
+        Assert.Equal(("2/4", area.onDownColor), (FloorHp, area.targetImage.color));
+        Run("touch 540 300 ended 2");
+        Assert.Equal(("1/4", Color.white), (FloorHp, area.targetImage.color));
     }
 
     [Fact]
