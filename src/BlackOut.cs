@@ -26,6 +26,8 @@ public class BlackOut : MonoBehaviour
     public void BlackOutOn()
     {
         blackOutOver = true;
+        // A shrink still running from BlackOutOff is killed, so its completion cannot clear the flag.
+        blackOut.DOKill();
         // Height is 1.2 times the canvas height so the cover overruns the screen edges;
         // SetUpdate(true) keeps it running while time scale is zero.
         blackOut.DOSizeDelta(new Vector2(0, myCanvasRect.sizeDelta.y * 1.2f), 0.8f).SetUpdate(true); ;
