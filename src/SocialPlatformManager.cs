@@ -105,7 +105,7 @@ public class SocialPlatformManager : MonoBehaviour
             r *= 10;
         }
         Debug.Log("LeaderBoard Report Score: " + score);
-        this.ReportLeaderBoardScore(BEST_SCORE_LEADER_BOARD, (long)(score*r));
+        this.ReportLeaderBoardScore(BEST_SCORE_LEADER_BOARD, (long)System.Math.Round(score*r));
     }
 
     public void LeaderBoardReport(int score, int demical = 0)
