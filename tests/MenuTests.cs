@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// Jobs 1-7: boot, main menu, pages, second tutorial, game start, settings, clock and blackout.
+// Boot, main menu, pages, second tutorial, game start, settings, clock and blackout.
 public class MenuTests : GameTest
 {
     static PlayerData D => PlayerInfo.Instance.myData;

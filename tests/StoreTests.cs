@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 8-13 (store and dressing room) and the store's rules.
+// The store and the dressing room, and the store's rules.
 public class StoreTests : GameTest
 {
     static PlayerData D => PlayerInfo.Instance.myData;
