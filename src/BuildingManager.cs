@@ -84,7 +84,7 @@ public class BuildingManager : MonoBehaviour
 
             // The start level is stage * 10 + 1, so stage 2 starts at wave 21. The best wave is
             // raised and saved only when this start passes it.
-            if((int)PlayerInfo.Instance.myData.myBestWave < BUILDINGLEVEL)
+            if(PlayerInfo.Instance.myData.myBestWave < BUILDINGLEVEL)
             {
                 PlayerInfo.Instance.myData.myBestWave = BUILDINGLEVEL;
                 PlayerInfo.Instance.SaveData();
@@ -139,7 +139,7 @@ public class BuildingManager : MonoBehaviour
     {
         BUILDINGLEVEL++;
 
-        if ((int)PlayerInfo.Instance.myData.myBestWave < BUILDINGLEVEL)
+        if (PlayerInfo.Instance.myData.myBestWave < BUILDINGLEVEL)
         {
             PlayerInfo.Instance.myData.myBestWave = BUILDINGLEVEL;
             PlayerInfo.Instance.SaveData();

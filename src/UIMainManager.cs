@@ -288,7 +288,7 @@ public class UIMainManager : MonoBehaviour
 
         // This flag is inverted relative to the object it drives: tutorialObjs is shown when
         // isShowTutorials is false.
-        if ((bool)PlayerInfo.Instance.myData.isShowTutorials)
+        if (PlayerInfo.Instance.myData.isShowTutorials)
         {
             tutorialObjs.SetActive(false);
         }
@@ -297,7 +297,7 @@ public class UIMainManager : MonoBehaviour
             tutorialObjs.SetActive(true);
         }
 
-        if ((bool)PlayerInfo.Instance.myData.isShowSecondTutorialsGoShop)
+        if (PlayerInfo.Instance.myData.isShowSecondTutorialsGoShop)
         {
             tutorial2GoShop.SetActive(true);
             for (int i = 0; i < tutoDisableShopObj.Length; i++)
@@ -310,7 +310,7 @@ public class UIMainManager : MonoBehaviour
             tutorial2GoShop.SetActive(false);
         }
 
-        if ((bool)PlayerInfo.Instance.myData.isShowSecondTutorialsGacha)
+        if (PlayerInfo.Instance.myData.isShowSecondTutorialsGacha)
         {
             for (int i = 0; i < tutoDisableShopObj.Length; i++)
             {
@@ -325,7 +325,7 @@ public class UIMainManager : MonoBehaviour
             tutorial2GaCha.SetActive(false);
         }
 
-        if ((bool)PlayerInfo.Instance.myData.isShowSecondTutorialsGoInventory)
+        if (PlayerInfo.Instance.myData.isShowSecondTutorialsGoInventory)
         {
             tutorial2GoInven.SetActive(true);
         }
@@ -900,7 +900,7 @@ public class UIMainManager : MonoBehaviour
 
     public void CenterMessage(string message)
     {
-        GameObject g = (GameObject)Instantiate(messageSrc, myCanvasRect);
+        GameObject g = Instantiate(messageSrc, myCanvasRect);
         Message m = g.GetComponent<Message>();
         m.SetText(message);
     }
