@@ -434,9 +434,7 @@ public class UIGameManager : MonoBehaviour
 
         GameManager.Instance.GameStart();
 
-        // The pre-increment already stores the new value, so the assignment adds nothing more; the
-        // count goes up by exactly one.
-        PlayerInfo.Instance.myData.gamePlayCount = ++PlayerInfo.Instance.myData.gamePlayCount;
+        PlayerInfo.Instance.myData.gamePlayCount++;
     }
 
     public void StageMessage()

@@ -447,13 +447,10 @@ public class UIMainManager : MonoBehaviour
                 // disabled so buttons under the finger do not fire while swiping.
                 if (isAllDisable)
                 {
-                    GameObject tempObj = null;
                     int leftIndex = Mathf.Clamp(selectScrollNum - 1, 0, scrollListTrans.Length - 1);
                     int rightIndex = Mathf.Clamp(selectScrollNum + 1, 0, scrollListTrans.Length - 1);
-                    tempObj = scrollListTrans[leftIndex].gameObject;
-                    tempObj.SetActive(true);
-                    tempObj = scrollListTrans[rightIndex].gameObject;
-                    tempObj.SetActive(true);
+                    scrollListTrans[leftIndex].gameObject.SetActive(true);
+                    scrollListTrans[rightIndex].gameObject.SetActive(true);
                     isAllDisable = false;
 
                     eventSystem.enabled = false;
@@ -516,22 +513,19 @@ public class UIMainManager : MonoBehaviour
             {
                 if (Mathf.Abs(moveDistance) > scrollMoveDist)
                 {
-                    GameObject tempObj = null;
                     int Index = 0;
                     if (moveDistance > 0)
                     {
                         //왼쪽
                         Index = Mathf.Clamp(selectScrollNum - 1, 0, scrollListTrans.Length - 1);
-                        tempObj = scrollListTrans[Index].gameObject;
                     }
                     else
                     {
                         //오른쪽
                         Index = Mathf.Clamp(selectScrollNum + 1, 0, scrollListTrans.Length - 1);
-                        tempObj = scrollListTrans[Index].gameObject;
                     }
                     ScrollMoveIndex(Index);
-                    tempObj.SetActive(true);
+                    scrollListTrans[Index].gameObject.SetActive(true);
 
                     clickPos = Vector3.zero;
                     movePos = Vector3.zero;
@@ -788,13 +782,10 @@ public class UIMainManager : MonoBehaviour
     /// </summary>
     Vector3 ScreenPosToCanvasPos(Vector3 screenPos)
     {
-        Vector3 tempVector3 = Vector3.zero;
         Vector3 tempViewportPos = Camera.main.ScreenToViewportPoint(screenPos);
         Vector2 canvasSizeDelta = myCanvasRect.sizeDelta;
 
-        tempVector3 = new Vector3(tempViewportPos.x * canvasSizeDelta.x, tempViewportPos.y * canvasSizeDelta.y);
-
-        return tempVector3;
+        return new Vector3(tempViewportPos.x * canvasSizeDelta.x, tempViewportPos.y * canvasSizeDelta.y);
     }
 
     public void GameStart()
