@@ -191,15 +191,15 @@ public class SocialPlatformManager : MonoBehaviour
         }
     }
 
-    void HandleAchieVEmentReported(bool success)
+    void HandleAchievementReported(bool success)
     {
         if (success)
         {
-            Debug.Log("**** HandleAchieVEmentReported " + "Success" + success);
+            Debug.Log("**** HandleAchievementReported " + "Success" + success);
         }
         else
         {
-            Debug.Log("**** HandleAchieVEmentReported " + "FAILED" + success);
+            Debug.Log("**** HandleAchievementReported " + "FAILED" + success);
         }
     }
 

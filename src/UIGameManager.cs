@@ -804,13 +804,13 @@ public class UIGameManager : MonoBehaviour
 
         // Random.Range on floats includes both ends, giving about 65% for x2, 25% for x3 and 10%
         // for x4.
-        float ProbabilityROG = Random.Range(0.0f, 100.0f);
+        float probability = Random.Range(0.0f, 100.0f);
 
-        if (ProbabilityROG <= 65.0)
+        if (probability <= 65.0)
         {
             getCoinRatio = 2;
         }
-        else if(ProbabilityROG <= 90)
+        else if(probability <= 90)
         {
             getCoinRatio = 3;
         }
