@@ -37,8 +37,8 @@ public class Building : MonoBehaviour
             bottom = top;
             if (player.character.isJump)
             {
-                Vector2 v = player.character.rb2d.velocity;
-                player.character.rb2d.velocity = new Vector2(v.x, Mathf.Min(v.y, 0f));
+                Vector2 v = player.character.rigidbody2D.velocity;
+                player.character.rigidbody2D.velocity = new Vector2(v.x, Mathf.Min(v.y, 0f));
             }
             else
             {

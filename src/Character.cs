@@ -4,15 +4,14 @@ using UnityEngine;
 public class Character : MonoBehaviour
 {
     public bool isJump;
-    public Rigidbody2D rb2d;
-    public Rigidbody2D rigidbody2D { get { return rb2d; } }
+    public Rigidbody2D rigidbody2D;
     public BoxCollider2D collider2D;
     // Cap on the falling speed.
     public float limitVelocity = 30f;
 
     void Awake()
     {
-        rb2d = GetComponentInParent<Rigidbody2D>();
+        rigidbody2D = GetComponentInParent<Rigidbody2D>();
         collider2D = GetComponent<BoxCollider2D>();
     }
 
@@ -20,15 +19,15 @@ public class Character : MonoBehaviour
     // velocities set from outside (game start, stage change) are left alone otherwise.
     void Update()
     {
-        Vector2 v = rb2d.velocity;
+        Vector2 v = rigidbody2D.velocity;
         if (v.y < -limitVelocity)
-            rb2d.velocity = v = new Vector2(v.x, -limitVelocity);
+            rigidbody2D.velocity = v = new Vector2(v.x, -limitVelocity);
 
-        Transform body = rb2d.transform;
+        Transform body = rigidbody2D.transform;
         if (v.y <= 0f && body.position.y <= Building.FLOORHEIGHT)
         {
             body.position = new Vector3(body.position.x, Building.FLOORHEIGHT, body.position.z);
-            rb2d.velocity = Vector2.zero;
+            rigidbody2D.velocity = Vector2.zero;
             isJump = false;
         }
     }
@@ -51,7 +50,7 @@ public class Character : MonoBehaviour
         {
             if (!isJump)
             {
-                rb2d.velocity = Vector2.up * 5f;
+                rigidbody2D.velocity = Vector2.up * 5f;
                 InAir();
             }
             yield return new WaitForSeconds(0.6f);

@@ -122,7 +122,7 @@ public class PlayerController : MonoBehaviour
         character.transform.localScale = Vector3.one;
         if (character.isJump)
             return;
-        character.rb2d.velocity = Vector2.up * JUMPSPEED;
+        character.rigidbody2D.velocity = Vector2.up * JUMPSPEED;
         character.InAir();
     }
 

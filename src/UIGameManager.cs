@@ -416,8 +416,8 @@ public class UIGameManager : MonoBehaviour
         PlayerController.Instance.character.limitVelocity = 30f;
         PlayerController.Instance.character.InAir();
         
-        PlayerController.Instance.character.rb2d.isKinematic = false;
-        PlayerController.Instance.character.rb2d.velocity = Vector2.down * 20f;
+        PlayerController.Instance.character.rigidbody2D.isKinematic = false;
+        PlayerController.Instance.character.rigidbody2D.velocity = Vector2.down * 20f;
 
         StageMessage();
 

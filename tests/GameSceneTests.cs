@@ -55,7 +55,7 @@ public class GameSceneTests : PlayTest
         Assert.Contains("WaveText: 波1", s);
         Assert.Contains("StageNameText: 绿色森林", s);
         Assert.Equal("criticalSkillSprite", Obj("AttackButton").GetComponent<CustomButton>().targetSlideImage.sprite.name);
-        Assert.False(PlayerController.Instance.character.rb2d.isKinematic);
+        Assert.False(PlayerController.Instance.character.rigidbody2D.isKinematic);
         Assert.True(UIGameManager.Instance.isTouchBlock);
         Assert.Empty(BM.spawnBuildingList);
         Run("wait 1.5");
