@@ -30,7 +30,7 @@ public class BlackOut : MonoBehaviour
         blackOut.DOKill();
         // Height is 1.2 times the canvas height so the cover overruns the screen edges;
         // SetUpdate(true) keeps it running while time scale is zero.
-        blackOut.DOSizeDelta(new Vector2(0, myCanvasRect.sizeDelta.y * 1.2f), 0.8f).SetUpdate(true); ;
+        blackOut.DOSizeDelta(new Vector2(0, myCanvasRect.sizeDelta.y * 1.2f), 0.8f).SetUpdate(true);
     }
 
     public void BlackOutOff()

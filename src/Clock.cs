@@ -1,4 +1,6 @@
-using System.Collections;using System.Collections.Generic;using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
 using System;
 
 /// <summary>

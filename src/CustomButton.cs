@@ -95,7 +95,6 @@ public class CustomButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
         startPos = myRectTransform.anchoredPosition3D;
         myCanvas = GetComponentInParent<Canvas>();
 
-        // Cached but never read again in the code shown.
         myOriginalSprite = targetImage.sprite;
     }
 
