@@ -904,7 +904,7 @@ public class UI_Store : MonoBehaviour
 
         // Waits for the pet window to close before the weapon reveal starts, so the two never
         // overlap.
-        yield return new WaitUntil(IsGachaPetActive);
+        yield return new WaitUntil(IsGachaPetClosed);
 
         StartCoroutine(WeaponGetDirection(0.5f));
 
@@ -912,7 +912,7 @@ public class UI_Store : MonoBehaviour
     }
 
     //슈한팩 추가 미싱 펫 가챠 윈도우가 꺼지면 호출됨
-    bool IsGachaPetActive()
+    bool IsGachaPetClosed()
     {
         return gachaPetObj.activeSelf == false;
     }
